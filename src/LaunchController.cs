@@ -70,6 +70,9 @@ public class LaunchController : MonoBehaviour
 	public bool versionLoaded;
 	public bool downloaded;
 
+	public string profilesUrl = "https://api.jsonbin.io/v3/b/YOUR_BIN_ID/latest?meta=false";
+	public string accessKey = "YOUR_ACCESS_KEY";
+
     void Start()
     {
 
@@ -266,6 +269,8 @@ public class LaunchController : MonoBehaviour
 	{
 		Debug.Log("Obtaining Versions");
 		versionsDropdown.ClearOptions();
+		mc_versions.Clear();
+		mc_customVersions.Clear();
 		foreach (var item in await launcher.GetAllVersionsAsync())
 		{
 			if (item.MType == CmlLib.Core.Version.MVersionType.Release || item.MType == CmlLib.Core.Version.MVersionType.Custom)
@@ -506,9 +511,8 @@ public class LaunchController : MonoBehaviour
 	{
 		profilesDropdown.ClearOptions();
 		bool tempbool = false;
-		string url = "https://api.jsonbin.io/v3/b/YOUR_BIN_ID/latest?meta=false";
-		UnityWebRequest request = UnityWebRequest.Get(url);
-		request.SetRequestHeader("X-Access-Key", "YOUR_ACCESS_KEY");
+		UnityWebRequest request = UnityWebRequest.Get(profilesUrl);
+		request.SetRequestHeader("X-Access-Key", accessKey);
 		yield return request.SendWebRequest();
 		if (request.result == UnityWebRequest.Result.ConnectionError || request.result == UnityWebRequest.Result.ProtocolError)
 		{
