@@ -19,6 +19,7 @@ public class DataHandler
 	public void definePath(string path)
 	{
 		this.path = path;
+		this.dictionary = new Dictionary<string, string>();
 		this.readFile();
 	}
 

@@ -29,6 +29,7 @@ public class ImageLoaderController : MonoBehaviour
         {
             rawimage.texture = ((DownloadHandlerTexture)request.downloadHandler).texture;
         }
+        request.Dispose();
     }
 
 }

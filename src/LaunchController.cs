@@ -149,11 +149,7 @@ public class LaunchController : MonoBehaviour
 		{
 			GetLaunch();
 		}));
-		await System.Threading.Tasks.Task.Run(new System.Action(() =>
-		{
-			getVersions();
-		}
-		));
+		getVersions();
 	}
 
 	private void Update()
@@ -173,9 +169,11 @@ public class LaunchController : MonoBehaviour
 
 			actualProfile = profileList.Find(profile =>
 			{
-				return profile.name.Contains(selectedProfile);
+				return profile.name.Equals(selectedProfile);
 			});
 		}
+
+		if (actualProfile == null) return;
 
 		if (versionsDropdown.options.Count > 0 && actualProfile.version == null)
 		{
@@ -335,7 +333,7 @@ public class LaunchController : MonoBehaviour
 		string directory = installPath;
 
 		if (((!mc_customVersions.Contains(selectedVersion) && !mc_versions.Contains(selectedVersion)) ||
-			(mc_customVersions.Contains(selectedVersion) && !actualProfile.profileVersion.Contains(launchAgain))) &&
+			(mc_customVersions.Contains(selectedVersion) && !actualProfile.profileVersion.Equals(launchAgain))) &&
 			downloaded == false || launchAgain.Contains("null"))
 		{
 			if (forgeBool == true)
@@ -350,7 +348,7 @@ public class LaunchController : MonoBehaviour
 
 		MLaunchOption option = new MLaunchOption
 		{
-			MaximumRamMb = int.Parse(ramInput.text),
+			MaximumRamMb = int.TryParse(ramInput.text, out int ram) ? ram : actualProfile.ram,
 			Session = LM.session,
 		};
 
@@ -545,6 +543,7 @@ public class LaunchController : MonoBehaviour
 			}
 
 		}
+		request.Dispose();
 		loaded(tempbool);
 
 	}
@@ -651,10 +650,7 @@ public class LaunchController : MonoBehaviour
 		downloaded = true;
 		updateProfileVersion();
 
-		await Task.Run(new System.Action(() =>
-		{
-			getVersions();
-		}));
+		getVersions();
 
 		launchAsync();
 	}

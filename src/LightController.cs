@@ -25,15 +25,13 @@ public class LightController : MonoBehaviour
     {
         if (randomValueGenerated > lucesita.intensity)
         {
-            lucesita.intensity += lightSmoothValue;
+            lucesita.intensity = Math.Min(lucesita.intensity + lightSmoothValue, randomValueGenerated);
         }
         else if(randomValueGenerated < lucesita.intensity)
         {
-            lucesita.intensity -= lightSmoothValue;
+            lucesita.intensity = Math.Max(lucesita.intensity - lightSmoothValue, randomValueGenerated);
         }
-        // Targets and intensity are compared at two decimals, so a new target is drawn once
-        // intensity lands within a step of it; with a 0.01 step it can hop past, e.g. 0.50 to 0.51
-        // against 0.505.
+        // Intensity stops at the target, so a new target is drawn once it reaches it.
         if( Mathf.Approximately(randomValueGenerated,(float)Math.Round(lucesita.intensity,2)))
         {
             randomValueGenerated = (float)Math.Round(UnityEngine.Random.Range(minLightValue, maxLightValue), 2);

@@ -103,6 +103,16 @@ public class LauncherTests : IDisposable
 		Assert.Equal(new[] { "Vanilla", "Modpack", "Secret", "NeoPack" }, Options(lc.profilesDropdown));
 		Assert.Equal("Secret", Selected(lc.profilesDropdown));
 		Assert.True(lc.privDisplay.activeSelf);
+		Engine.Play(0, Application.Quit);
+
+		TextWriter stderr = Console.Error, log = new StringWriter();
+		Console.SetError(log);
+		scene = Scene.Build(data, served + "/missing.json");
+		Do("", () => scene.launcher.versionsDropdown.options.Count > 0);
+		Do("", () => true);
+		Console.SetError(stderr);
+		Assert.Empty(scene.launcher.profilesDropdown.options);
+		Assert.DoesNotContain("NullReferenceException", log.ToString());
 	}
 
 	[Fact]
@@ -125,6 +135,7 @@ public class LauncherTests : IDisposable
 	{
 		settings.SetInt("RecordarRam", 1);
 		settings.SetString("NeoPack-RAM", "5000");
+		File.WriteAllText(served + "/profiles.json", File.ReadAllText(served + "/profiles.json").Replace("\"Vanilla\"", "\"Modpack Lite\""));
 		LaunchController lc = Start();
 		Assert.Equal("2048", lc.ramInput.text);
 		Assert.True(lc.versionsDropdown.transform.parent.gameObject.activeSelf);
@@ -152,6 +163,12 @@ public class LauncherTests : IDisposable
 		Assert.True(lc.loadingBar.activeSelf);
 		Assert.Equal("Vanilla 1.20.1", lc.profileTitle.text);
 		Assert.Equal("1024", new DataHandler(data + "/settings.json").GetString("Vanilla-RAM"));
+
+		File.Delete(dir + "/args.txt");
+		Start();
+		Do("ram abc", () => true);
+		Assert.True(Do("launch", () => false));
+		Assert.StartsWith("-Xmx2048m -cp", Args);
 	}
 
 	[Fact]
@@ -172,11 +189,18 @@ public class LauncherTests : IDisposable
 		Assert.Equal(new[] { "1.19.4", "1.20.1" }, Options(lc.versionsDropdown));
 
 		File.Delete(dir + "/args.txt");
-		File.Delete(served + "/Modpack.zip");
+		File.Move(served + "/Modpack.zip", dir + "/Modpack.zip");
 		Start();
 		Do("profile 1", () => true);
 		Assert.True(Do("launch", () => false));
 		Assert.Contains("--version 1.20.1-forge-47.2.0 ", Args);
+
+		File.Move(dir + "/Modpack.zip", served + "/Modpack.zip");
+		File.WriteAllText(served + "/profiles.json", File.ReadAllText(served + "/profiles.json").Replace("\"profileVersion\":\"1.0\"", "\"profileVersion\":\"1.0.1\""));
+		Start();
+		Do("profile 1", () => true);
+		Assert.True(Do("launch", () => false));
+		Assert.Equal("1.0.1", new DataHandler(data + "/settings.json").GetString("Modpack"));
 	}
 
 	[Fact]

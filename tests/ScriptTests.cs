@@ -71,6 +71,12 @@ public class ScriptTests : IDisposable
 		Engine.Play(0.001f);
 		Assert.Equal(0.9f, controller.lucesita.intensity, 4);
 		Assert.InRange(controller.randomValueGenerated, 0.2f, 0.4f);
+
+		controller.minLightValue = controller.maxLightValue = 0.25f;
+		controller.randomValueGenerated = 0.33f;
+		Engine.Play(0.5f);
+		Assert.Equal(0.25f, controller.randomValueGenerated);
+		Assert.Equal(0.25f, controller.lucesita.intensity, 4);
 	}
 
 	[Fact]
