@@ -508,7 +508,7 @@ public class LaunchController : MonoBehaviour
 	private IEnumerator getProfiles(System.Action<bool> loaded)
 	{
 		profilesDropdown.ClearOptions();
-		bool tempbool = false;
+		bool anyProfile = false;
 		UnityWebRequest request = UnityWebRequest.Get(profilesUrl);
 		request.SetRequestHeader("X-Access-Key", accessKey);
 		yield return request.SendWebRequest();
@@ -521,30 +521,29 @@ public class LaunchController : MonoBehaviour
 		else
 		{
 			jsonString = request.downloadHandler.text;
-			var me = JSON.Parse(jsonString);
-			foreach (JSONNode ec in me["Profiles"])
+			var json = JSON.Parse(jsonString);
+			foreach (JSONNode e in json["Profiles"])
 			{
-				JSONNode e = ec;
 				Profiles profile = new Profiles();
-				profile.name = (string)e["name"];
-				profile.version = (string)e["version"];
+				profile.name = e["name"];
+				profile.version = e["version"];
 				profile.isForge = e["isForge"].AsBool;
-				profile.profileLink = (string)e["profileLink"];
+				profile.profileLink = e["profileLink"];
 				profile.ram = e["ram"].AsInt;
-				profile.profileVersion = (string)e["profileVersion"];
-				profile.description = (string)e["description"];
-				profile.imageLink = (string)e["imageLink"];
-				profile.password = (string)e["password"];
+				profile.profileVersion = e["profileVersion"];
+				profile.description = e["description"];
+				profile.imageLink = e["imageLink"];
+				profile.password = e["password"];
 				profile.forcingOptions = e["forcingOptions"].AsBool;
-				profile.creator = (string)e["creator"];
+				profile.creator = e["creator"];
 				profileList.Add(profile);
-				tempbool = true;
+				anyProfile = true;
 				Debug.Log("nombre: " + e["name"].Value + " version: " + (string)e["version"] + " isForge: " + e["isForge"].AsBool.ToString() + " instaceLink: " + (string)e["instanceLink"]);
 			}
 
 		}
 		request.Dispose();
-		loaded(tempbool);
+		loaded(anyProfile);
 
 	}
 
