@@ -145,10 +145,10 @@ public class LaunchController : MonoBehaviour
 
 	async void PreStartData()
 	{
-		await Task.Run(new System.Action(() =>
+		await Task.Run(() =>
 		{
 			GetLaunch();
-		}));
+		});
 		getVersions();
 	}
 
@@ -330,15 +330,13 @@ public class LaunchController : MonoBehaviour
 		loadingBar.SetActive(true);
 		selectionBar.SetActive(false);
 
-		string directory = installPath;
-
 		if (((!mc_customVersions.Contains(selectedVersion) && !mc_versions.Contains(selectedVersion)) ||
 			(mc_customVersions.Contains(selectedVersion) && !actualProfile.profileVersion.Equals(launchAgain))) &&
 			downloaded == false || launchAgain.Contains("null"))
 		{
 			if (forgeBool == true)
 			{
-				StartCoroutine(Download(actualProfile.profileLink, directory));
+				StartCoroutine(Download(actualProfile.profileLink, installPath));
 				return;
 			}
 		}
@@ -594,10 +592,10 @@ public class LaunchController : MonoBehaviour
 
 		if (Directory.Exists(profilesPath + "/mods"))
 		{
-			await Task.Run(new System.Action(() =>
+			await Task.Run(() =>
 			{
 				Directory.Delete(profilesPath + "/mods", true);
-			}));
+			});
 		}
 
 		if(actualProfile.forcingOptions != true)
@@ -618,31 +616,31 @@ public class LaunchController : MonoBehaviour
 			}
 		}
 
-		await Task.Run(new System.Action(() =>
+		await Task.Run(() =>
 		{
 			ZipFile.ExtractToDirectory(installPath + "/profile.zip", installPath, true);
-		}));
-		await Task.Run(new System.Action(() =>
+		});
+		await Task.Run(() =>
 		{
 			File.Delete(installPath + "/profile.zip");
-		}));
+		});
 
 		if (actualProfile.forcingOptions != true)
 		{
 			if (File.Exists(profilesPath + "/options.txt") && options != "")
 			{
-				await Task.Run(new System.Action(() =>
+				await Task.Run(() =>
 				{
 					File.WriteAllText(profilesPath + "/options.txt", options);
-				}));
+				});
 			}
 
 			if (File.Exists(profilesPath + "/optionsof.txt") && optionsOf != "")
 			{
-				await Task.Run(new System.Action(() =>
+				await Task.Run(() =>
 				{
 					File.WriteAllText(profilesPath + "/optionsof.txt", optionsOf);
-				}));
+				});
 			}
 		}
 
@@ -659,7 +657,7 @@ public class LaunchController : MonoBehaviour
 
 		Debug.Log("last version" + data.GetString(actualProfile.name));
 		data.SetString(actualProfile.name, actualProfile.profileVersion);
-		Debug.Log(("new Version" + data.GetString(actualProfile.name)));
+		Debug.Log("new Version" + data.GetString(actualProfile.name));
 
 	}
 
