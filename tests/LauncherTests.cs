@@ -178,7 +178,7 @@ public class LauncherTests : IDisposable
 		File.WriteAllText(game + "Modpack/mods/old.jar", "");
 		File.WriteAllText(game + "Modpack/options.txt", "mine");
 		File.WriteAllText(game + "Modpack/optionsof.txt", "mine too");
-		LaunchController lc = Start();
+		Start();
 		Do("profile 1", () => true);
 		Assert.True(Do("launch", () => false));
 		Assert.Equal(new[] { "Modpack-mod.jar" }, Directory.GetFiles(game + "Modpack/mods").Select(Path.GetFileName));
@@ -186,7 +186,6 @@ public class LauncherTests : IDisposable
 		Assert.Equal("mine too", File.ReadAllText(game + "Modpack/optionsof.txt"));
 		Assert.Equal("1.0", new DataHandler(data + "/settings.json").GetString("Modpack"));
 		Assert.Contains("--version 1.20.1-forge-47.2.0 ", Args);
-		Assert.Equal(new[] { "1.19.4", "1.20.1" }, Options(lc.versionsDropdown));
 
 		File.Delete(dir + "/args.txt");
 		File.Move(served + "/Modpack.zip", dir + "/Modpack.zip");
@@ -219,6 +218,8 @@ public class LauncherTests : IDisposable
 		Assert.EndsWith("--launchTarget forgeclient\n", Args);
 		Assert.StartsWith("EXIT CODE: 1", File.ReadAllText(data + "/neoforge_errors.txt"));
 		Assert.True(lc.selectionBar.activeSelf);
+		Do("", () => lc.versionsDropdown.options.Count > 0);
+		Assert.Equal(new[] { "1.19.4", "1.20.1" }, Options(lc.versionsDropdown));
 	}
 
 	[Fact]
