@@ -1,6 +1,7 @@
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
@@ -379,12 +380,8 @@ public class LaunchController : MonoBehaviour
 				jarjarPath
 			};
 
-			string modulePath = System.String.Join(";",
-				System.Linq.Enumerable.Select(
-					System.Linq.Enumerable.Where(
-						moduleJars,
-						j => !string.IsNullOrEmpty(j)),
-					j => Path.GetFullPath(j)));
+			string modulePath = string.Join(";",
+				moduleJars.Where(j => !string.IsNullOrEmpty(j)).Select(j => Path.GetFullPath(j)));
 
 			string fullArgs = process.StartInfo.Arguments;
 
@@ -411,8 +408,7 @@ public class LaunchController : MonoBehaviour
 			if (classpathMatch.Success)
 			{
 				string cpBlock = classpathMatch.Groups[2].Value;
-				var seen = new System.Collections.Generic.HashSet<string>(
-					System.StringComparer.OrdinalIgnoreCase);
+				var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 				var deduped = new List<string>();
 
 				foreach (var entry in cpBlock.Split(';'))
@@ -493,7 +489,7 @@ public class LaunchController : MonoBehaviour
 			return "";
 		}
 
-		string jar = System.Array.Find(
+		string jar = Array.Find(
 			Directory.GetFiles(dir, "*.jar", SearchOption.AllDirectories),
 			j => !j.Contains("-sources") && !j.Contains("-api"));
 
@@ -503,7 +499,7 @@ public class LaunchController : MonoBehaviour
 		return jar ?? "";
 	}
 
-	private IEnumerator getProfiles(System.Action<bool> loaded)
+	private IEnumerator getProfiles(Action<bool> loaded)
 	{
 		profilesDropdown.ClearOptions();
 		bool anyProfile = false;
