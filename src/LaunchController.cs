@@ -295,10 +295,10 @@ public class LaunchController : MonoBehaviour
 
 		data.SetString(actualProfile.name + "-RAM", ramInput.text);
 
-		string launchAgain = data.GetString(actualProfile.name);
-		if (string.IsNullOrEmpty(launchAgain))
+		string storedProfileVersion = data.GetString(actualProfile.name);
+		if (string.IsNullOrEmpty(storedProfileVersion))
 		{
-			launchAgain = "null";
+			storedProfileVersion = "null";
 		}
 
 		loadingSlider.gameObject.SetActive(false);
@@ -332,8 +332,8 @@ public class LaunchController : MonoBehaviour
 		selectionBar.SetActive(false);
 
 		if (((!mc_customVersions.Contains(selectedVersion) && !mc_versions.Contains(selectedVersion)) ||
-			(mc_customVersions.Contains(selectedVersion) && !actualProfile.profileVersion.Equals(launchAgain))) &&
-			downloaded == false || launchAgain.Contains("null"))
+			(mc_customVersions.Contains(selectedVersion) && !actualProfile.profileVersion.Equals(storedProfileVersion))) &&
+			downloaded == false || storedProfileVersion.Contains("null"))
 		{
 			if (forgeBool == true)
 			{
