@@ -206,7 +206,7 @@ public class LaunchController : MonoBehaviour
 			lastSelectedVersion = selectedVersion;
 		}
 
-		if (selectedProfile != lastSelectedProfile && actualProfile != null)
+		if (selectedProfile != lastSelectedProfile)
 		{
 			lastSelectedProfile = selectedProfile;
 			if(data.GetInt("RecordarRam") == 0 || data.GetString(actualProfile.name + "-RAM") ==null)
